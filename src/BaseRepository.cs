@@ -48,10 +48,12 @@ namespace Sellerix.DAL.Repositories {
 
         /// <summary>
         /// Add and Remove use DbSet, which stays null until this runs, so they throw before Init.
-        /// Queries read DbContext instead and work without it.
+        /// Queries read DbContext, which Init fills from the context it is given when the
+        /// constructor had none.
         /// </summary>
         public override void Init(IEFDbContext entity) {
             base.Init(entity);
+            DbContext = DbContext ?? entity as DbContext;
             DbSet = entity.Set<TEntry>();
         }
 

@@ -9,7 +9,7 @@ namespace Sellerix.DAL.Repositories.DbHelper
     /// Contract that repositories depend on instead of a concrete context, so a test double can
     /// take its place.
     /// </summary>
-    public interface IBaseDbContext
+    public interface IBaseDbContext : IReadOnlyBaseDbContext
         {
         #region operation
 
