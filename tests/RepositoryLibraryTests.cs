@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using Sellerix.DAL.IRepositories;
 using Xunit;
 
@@ -27,7 +28,38 @@ namespace Repositories.Tests
             var fruits = library.Get<IFruitRepository>();
 
             Assert.Equal(new[] { "pear" }, fruits.Where(fruit => fruit.Name.StartsWith("p")).Select(fruit => fruit.Name));
-            Assert.Equal(2, fruits.Count());
+            Assert.Equal(2, fruits.ToList().Count);
+        }
+
+        [Fact]
+        public void GetTableNameGivesTheMappedTable()
+        {
+            using var library = new Library();
+
+            Assert.Equal("fruit_rows", library.GetTableName<Fruit>());
+        }
+
+        [Fact]
+        public async Task SaveChangesAsyncWritesPendingRecordsAndReturnsTheCount()
+        {
+            using var library = new Library();
+            using var generic = new GenericLibrary();
+            library.Get<IFruitRepository>().Add(new Fruit { Name = "apple" });
+            generic.Get<IFruitRepository>().AddRange(new[] { new Fruit { Name = "pear" }, new Fruit { Name = "plum" } });
+
+            Assert.Equal(1, await library.SaveChangesAsync());
+            Assert.Equal(2, await generic.SaveChangesAsync());
+            Assert.Equal(1, library.Get<IFruitRepository>().Count());
+            Assert.Equal(2, generic.Get<IFruitRepository>().Count());
+        }
+
+        [Fact]
+        public void DisposeDisposesTheContext()
+        {
+            var library = new Library();
+            library.Dispose();
+
+            Assert.Throws<InvalidOperationException>(() => library.Context.Set<Fruit>().Count());
         }
     }
 }
