@@ -2,7 +2,6 @@ using System.Data.Common;
 using System.Data.Entity;
 using System.Data.Entity.Infrastructure.Interception;
 using System.Linq;
-using System.Threading;
 using Sellerix.Logger;
 
 namespace Sellerix.DAL.Repositories.Helpers
@@ -38,7 +37,7 @@ namespace Sellerix.DAL.Repositories.Helpers
         private void Count(DbInterceptionContext interceptionContext)
         {
             if (interceptionContext.DbContexts.Contains(_context))
-                Interlocked.Increment(ref _queryCount);
+                _queryCount++;
         }
 
         public string GetQueryCountDiagnosticString(out LogLevel logLevel)
