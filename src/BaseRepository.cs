@@ -48,12 +48,12 @@ namespace Sellerix.DAL.Repositories {
 
         /// <summary>
         /// Add and Remove use DbSet, which stays null until this runs, so they throw before Init.
-        /// Queries read DbContext, which Init fills from the context it is given when the
-        /// constructor had none.
+        /// Queries read DbContext, which Init points at the context it is given, so they see what
+        /// Add, Remove and the library's save work on.
         /// </summary>
         public override void Init(IEFDbContext entity) {
             base.Init(entity);
-            DbContext = DbContext ?? entity as DbContext;
+            DbContext = entity as DbContext ?? DbContext;
             DbSet = entity.Set<TEntry>();
         }
 

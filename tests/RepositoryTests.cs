@@ -25,6 +25,17 @@ namespace Repositories.Tests
         }
 
         [Fact]
+        public async Task QueriesReadTheLibraryContextEvenWhenTheConstructorGaveAnother()
+        {
+            using var library = new Library();
+            var fruits = library.Get<IOwnContextFruitRepository>();
+            fruits.Add(new Fruit { Name = "apple" });
+            await library.SaveChangesAsync();
+
+            Assert.Equal(new[] { "apple" }, fruits.Select(fruit => fruit.Name));
+        }
+
+        [Fact]
         public void FindAllPrefersPendingRecordsWhileAnyCountAndFindSeeSavedRowsOnly()
         {
             using var library = new Library();

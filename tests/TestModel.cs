@@ -98,6 +98,16 @@ namespace Repositories.Tests
         protected override IQueryable<Fruit> Select() => base.Select().Where(fruit => fruit.Name.StartsWith("p"));
     }
 
+    public interface IOwnContextFruitRepository : IRepository<Fruit> { }
+
+    /// <summary>
+    /// Built with a context of its own, which Init replaces with the library's.
+    /// </summary>
+    public class OwnContextFruitRepository : BaseRepository<Fruit>, IOwnContextFruitRepository
+    {
+        public OwnContextFruitRepository() : base(new TestContext()) { }
+    }
+
     public interface IItemRepository2 : IRepository<Item, int, string> { }
     public interface IItemRepository3 : IRepository<Item, int, string, int> { }
     public interface IItemRepository4 : IRepository<Item, int, string, int, string> { }
