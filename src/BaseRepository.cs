@@ -51,17 +51,16 @@ namespace Sellerix.DAL.Repositories {
         /// Queries read DbContext, which Init points at the context it is given, so they see what
         /// Add, Remove and the library's save work on.
         /// </summary>
-        public override void Init(IEFDbContext entity) {
-            base.Init(entity);
-            DbContext = entity as DbContext ?? DbContext;
-            DbSet = entity.Set<TEntry>();
+        public override void Init(IEFDbContext context) {
+            base.Init(context);
+            DbContext = context as DbContext ?? DbContext;
+            DbSet = context.Set<TEntry>();
         }
 
         #region Add
 
         public TEntry Add(TEntry entry) {
-            var res = DbSet.Add(entry);
-            return res;
+            return DbSet.Add(entry);
         }
 
         public void AddRange(IEnumerable<TEntry> entries) {

@@ -11,7 +11,7 @@ namespace Sellerix.DAL.Repositories
         where TIBaseContext : IReadOnlyBaseDbContext
     {
         public T Context { get; }
-        public TIBaseContext BaseContext => (TIBaseContext)(object)Context;
+        public TIBaseContext BaseContext => Context;
         
         private readonly Dictionary<Type, IRepository> _cache = new Dictionary<Type, IRepository>();
         private Type[]            _repoTypes;
@@ -31,24 +31,22 @@ namespace Sellerix.DAL.Repositories
             // Each repository interface maps to a single instance that shares this context; the
             // dictionary is not locked for concurrent callers.
             if (_cache.TryGetValue(typeof(TRepository), out var repository))
-                return (TRepository)(object)repository;
+                return (TRepository)repository;
             
-            var baseDataType = GetBaseRepository<TRepository>();
+            repository = GetBaseRepository<TRepository>();
 
-            Add<TRepository>(baseDataType);
+            Add<TRepository>(repository);
             
-            repository = baseDataType;
-            
-            return (TRepository)(object)repository;
+            return (TRepository)repository;
         }
 
         public string GetTableName<TEntity>()
             where TEntity : class
             => Context.GetTableName<TEntity>();
 
-        private void Add<TEntity>(IRepository baseDataType)
+        private void Add<TRepository>(IRepository repository)
         {
-            _cache.Add(typeof(TEntity), baseDataType);
+            _cache.Add(typeof(TRepository), repository);
         }
 
         private BaseRepository GetBaseRepository<TRepository>() where TRepository : IRepository

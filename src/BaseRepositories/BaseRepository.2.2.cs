@@ -90,9 +90,9 @@ namespace Sellerix.DAL.Repositories.BaseRepositories
         }
 
         [Obsolete("Please use 'RemoveAsync'")]
-        public TEntry Remove(TPk1 pk1, TPk2 t2)
+        public TEntry Remove(TPk1 pk1, TPk2 pk2)
         {
-            var entry = Find(pk1, t2);
+            var entry = Find(pk1, pk2);
 
             return Remove(entry);
         }

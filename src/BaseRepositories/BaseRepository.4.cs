@@ -82,7 +82,7 @@ namespace Sellerix.DAL.Repositories.BaseRepositories
         }
 
         [Obsolete("Please use 'RemoveAsync'")]
-        public new TEntry Remove(TPk pk)
+        public TEntry Remove(TPk pk)
         {
             // Looks in stored records only; a null result is passed to base.Remove as it is.
             TEntry entry = Find(pk);
